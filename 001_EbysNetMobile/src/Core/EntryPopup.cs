@@ -26,6 +26,14 @@ namespace EbysNetMobile.Core
         }
         public int InputType { get; set; }
 
+        /// <summary>
+        /// Values of InputType; Password asks the platform for a numeric entry.
+        /// </summary>
+        public static class EntryPopupType
+        {
+            public const int Password = 1;
+        }
+
         public EntryPopup(string title, string text, int inputType, params string[] buttons)
         {
             this.Title = title;

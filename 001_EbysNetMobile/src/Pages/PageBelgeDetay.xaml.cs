@@ -1,6 +1,4 @@
 using EbysNetMobile.Models;
-using EbysNetMobile.Services;
-using EbysNetMobile.Services.Concrete;
 using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,11 +1,9 @@
-using EbysNetMobile.Helpers;
 using EbysNetMobile.Sevices;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
 using Xamarin.Forms;
 using EbysNetMobile.Models;
-using EbysNetMobile.Resources;
 using EbysNetMobile.Core;
 
 namespace EbysNetMobile.Pages

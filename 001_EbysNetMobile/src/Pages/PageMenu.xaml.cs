@@ -4,7 +4,6 @@ using System.Linq;
 
 using Xamarin.Forms;
 using EbysNetMobile.Sevices;
-using EbysNetMobile.Helpers;
 using Newtonsoft.Json;
 using EbysNetMobile.Models;
 using ImageCircle.Forms.Plugin.Abstractions;

@@ -1,5 +1,3 @@
-using EbysNetMobile.Api.Sirket.Response;
-using EbysNetMobile.Logic.Servis;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

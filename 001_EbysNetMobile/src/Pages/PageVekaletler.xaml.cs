@@ -1,7 +1,5 @@
-using EbysNetMobile.Helpers;
 using EbysNetMobile.Models;
 using EbysNetMobile.Sevices;
-using EbysNetMobile.Views;
 using Newtonsoft.Json;
 using System;
 using Xamarin.Forms;
