@@ -5,6 +5,7 @@ using EbysNetMobile.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(FlatButtonRenderer))]
 namespace EbysNetMobile.Droid
 {
     public class FlatButtonRenderer : ButtonRenderer

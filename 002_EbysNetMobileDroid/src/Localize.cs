@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Android.Content.Res;
 using Android.Support.V7.App;
 using Android.Text;
 using Android.Widget;
@@ -12,9 +11,9 @@ using Android.OS;
 using Android.Content;
 using Android;
 using Android.Content.PM;
-using Android.Provider;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EbysNetMobile.Droid.Localize))]
 namespace EbysNetMobile.Droid
 {
     public class Localize : ILocalize

@@ -13,7 +13,7 @@ using Xamarin.Forms.Platform.Android;
 
 namespace EbysNetMobile.Droid
 {
-    [Activity(Label = "EbysNet", Icon = "@drawable/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    [Activity(Label = "EbysNet", MainLauncher = true, Icon = "@drawable/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class MainActivity : FormsAppCompatActivity
     {
         public TaskCompletionSource<List<String>> EimzaTaskCompletionSource { set; get; }
