@@ -369,7 +369,7 @@ namespace Android
                 return null;
             }
             var master = Ustler(yaprak).OfType<MasterDetailPage>().FirstOrDefault();
-            if (master != null && arg == master.Master.Title && !master.IsPresented && Ustler(yaprak).OfType<NavigationPage>().First().StackDepth == 1)
+            if (master != null && arg == master.Master.Title && !master.IsPresented && Ustler(yaprak).OfType<NavigationPage>().First().Navigation.NavigationStack.Count == 1)
             {
                 master.IsPresented = true;
                 return null;
@@ -444,7 +444,7 @@ namespace Android
                 sb.AppendLine("=== " + (sekmeli?.Title ?? yaprak.Title) + " (" + yaprak.GetType().Name + ")");
                 var master = ustler.OfType<MasterDetailPage>().FirstOrDefault();
                 var ogeler = ustler.TakeWhile(s => !(s is NavigationPage)).SelectMany(s => s.ToolbarItems).Select(t => "[" + t.Text + "]").ToList();
-                if (master != null && !master.IsPresented && ustler.OfType<NavigationPage>().First().StackDepth == 1)
+                if (master != null && !master.IsPresented && ustler.OfType<NavigationPage>().First().Navigation.NavigationStack.Count == 1)
                     ogeler.Insert(0, "[" + master.Master.Title + "]");
                 if (ogeler.Count > 0 && NavigationPage.GetHasNavigationBar(sekmeli ?? yaprak))
                     sb.AppendLine("Araç çubuğu: " + string.Join(" ", ogeler));

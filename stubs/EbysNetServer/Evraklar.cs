@@ -246,7 +246,8 @@ namespace EbysNetServer
         string MobilImza(Baglam b, string eImzaUrl, string telefon)
         {
             var imzalama = ImzalamaBul(b, eImzaUrl);
-            if (string.IsNullOrEmpty(b.Kullanici.Telefon) || b.Kullanici.Telefon != telefon)
+            string kayitli = ProfilSahibi(b.ProfilID).Telefon;
+            if (string.IsNullOrEmpty(kayitli) || kayitli != telefon)
                 throw new Red("Telefon numarası imzalayan kullanıcıya kayıtlı değil.");
             Tamamla(b, imzalama, "Mobil İmza");
             return "ok";
@@ -261,7 +262,7 @@ namespace EbysNetServer
             for (int i = 0; i < icerik.evrakBilgileri.Count; i++)
             {
                 var verilen = imzalar.FirstOrDefault(x => (string)x["Dosya"] == icerik.evrakBilgileri[i]);
-                if (verilen == null || (string)verilen["Imza"] != ImzaDegeri(icerik.evraklarStr[i], b.Kullanici.Telefon))
+                if (verilen == null || (string)verilen["Imza"] != ImzaDegeri(icerik.evraklarStr[i], ProfilSahibi(b.ProfilID).Telefon))
                     throw new Red(icerik.evrakAdlari[i] + " imzası doğrulanamadı.");
             }
             Tamamla(b, imzalama, "E-İmza");
