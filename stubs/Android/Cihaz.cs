@@ -526,7 +526,7 @@ namespace Android
             var satirlar = liste.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             sb.AppendLine(girinti + ad + "(liste, " + satirlar.Count + " satır" + (liste.IsRefreshing ? ", yenileniyor" : "") + ")");
             for (int i = 0; i < satirlar.Count; i++)
-                sb.AppendLine(girinti + "  " + i + ": " + HucreMetni(liste, satirlar[i]));
+                sb.AppendLine(girinti + (Equals(liste.SelectedItem, satirlar[i]) ? "* " : "  ") + i + ": " + HucreMetni(liste, satirlar[i]));
         }
 
         string HucreMetni(ListView liste, object satir)
