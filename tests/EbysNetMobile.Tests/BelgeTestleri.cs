@@ -1,7 +1,3 @@
-using System.Net.Http;
-using System.Text;
-using EbysNetMobile.Siniflar;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace EbysNetMobile.Tests
@@ -74,14 +70,7 @@ namespace EbysNetMobile.Tests
                 ortam.Giris("ahmet");
                 ortam.K("tap Birimimde Bekleyenler");
                 // Zeynep of the same unit takes the document meanwhile.
-                using (var istemci = new HttpClient())
-                {
-                    string Gonder(string islem, object veri) => istemci.PostAsync(ortam.Adres + "/api/Mobil/" + islem,
-                        new StringContent(JsonConvert.SerializeObject(veri), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-                    string sifre = Utils.KullanGonder("1234");
-                    Gonder("Login", new { islem = "Login", kullaniciAdi = "zeynep", sifre });
-                    Assert.Contains("\"Success\":true", Gonder("TeslimAl", new { KullaniciID = "4", KullaniciAdi = "zeynep", KullaniciSifre = sifre, Data = new { evrakID = "5008" } }));
-                }
+                Assert.Contains("\"Success\":true", ortam.Istek("zeynep", "4", "TeslimAl", new { evrakID = "5008" }));
                 ortam.K("select lsvBelgeler 0");
                 Assert.Contains("Sunucu Hatası", ortam.Ekran);
                 Assert.Contains("(PageBelgelerim)", ortam.Ekran);

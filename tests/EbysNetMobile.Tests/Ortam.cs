@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Android;
+using EbysNetMobile.Siniflar;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
 using Xunit;
@@ -57,6 +60,19 @@ namespace EbysNetMobile.Tests
             K("tap " + liste);
             var satir = Ekran.Split('\n').First(s => s.Contains(konu));
             return K("select lsvBelgeler " + satir.Trim().Split(':')[0]);
+        }
+
+        /// <summary>Another user's call to the server, as their own phone would send it.</summary>
+        public string Istek(string kullanici, string kullaniciID, string islem, object veri)
+        {
+            using (var istemci = new HttpClient())
+            {
+                string Gonder(string metod, object govde) => istemci.PostAsync(Adres + "/api/Mobil/" + metod,
+                    new StringContent(JsonConvert.SerializeObject(govde), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+                string sifre = Utils.KullanGonder("1234");
+                Gonder("Login", new { islem = "Login", kullaniciAdi = kullanici, sifre });
+                return Gonder(islem, new { KullaniciID = kullaniciID, KullaniciAdi = kullanici, KullaniciSifre = sifre, Data = veri });
+            }
         }
 
         public string SmsKodu() => Regex.Matches(sunucuCiktisi.ToString(), @"SMS \d+: (\d+)").Last().Groups[1].Value;
