@@ -28,7 +28,6 @@ namespace Xamarin.Forms
     public static class Forms
     {
         public static Context Context { get; private set; }
-        public static bool IsInitialized { get; private set; }
 
         public static void Init(Context activity, Bundle bundle)
         {
@@ -39,7 +38,6 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.ResourcesProvider>();
             DependencyService.Register<IDeserializer, Platform.Android.Deserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
         }
     }
 }
@@ -82,7 +80,6 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>The native control of a shown Button.</summary>
     public class AppCompatButton
     {
-        public string Text { get; set; }
     }
 
     public class ButtonRenderer : IRegisterable
@@ -94,7 +91,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             var eski = Element;
             Element = element;
-            Control = new AppCompatButton { Text = element.Text };
+            Control = new AppCompatButton();
             OnElementChanged(new ElementChangedEventArgs<Button>(eski, element));
         }
 

@@ -43,6 +43,8 @@ namespace EbysNetMobile.Tests
 
                 ortam.K("tap Menü", "select lswMenuItems 4");
                 Assert.Contains("(PageBelgelerim)", ortam.Giris("mehmet"));
+                ortam.K("tap Menü", "select lswMenuItems 4");
+                Assert.Contains("(PageBelgelerim)", ortam.Giris("zeynep"));
             }
         }
 
