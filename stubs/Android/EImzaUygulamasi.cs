@@ -1,4 +1,4 @@
-// Stand-in for the external e-signature app (tr.com.velvaro.eimzauygulama.EimzaBelgeActivity),
+// Stand-in for the external e-signature app that MainActivity starts by its component name,
 // which signs with the user's e-signature card. Here it shows its window as a dialog; on İmzala it
 // writes a signature file under the external storage's Jalrovik folder and answers with its name.
 using System;
