@@ -39,13 +39,11 @@ namespace Android.Content
     {
         public const string ActionMain = "android.intent.action.MAIN";
 
-        public string Action { get; }
         public ComponentName Component { get; private set; }
         public Dictionary<string, string> Extras { get; } = new Dictionary<string, string>();
 
         public Intent(string action = null)
         {
-            Action = action;
         }
 
         public Intent SetComponent(ComponentName component)
@@ -125,7 +123,6 @@ namespace Android.App
 
         internal void Olustur(Android.OS.Bundle bundle) => OnCreate(bundle);
         internal void Baslat() => OnStart();
-        internal void YeniIntent(Intent intent) => OnNewIntent(intent);
         internal void Sonuc(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 }

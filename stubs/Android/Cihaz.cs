@@ -462,7 +462,7 @@ namespace Android
                     if (!string.IsNullOrEmpty(diyalog.Mesaj))
                         sb.AppendLine(diyalog.Mesaj);
                     if (diyalog.Giris != null)
-                        sb.AppendLine("Giriş: " + diyalog.Giris.Text);
+                        sb.AppendLine("Giriş" + (diyalog.Giris.InputType == Android.Text.InputTypes.ClassNumber ? " (sayı)" : "") + ": " + diyalog.Giris.Text);
                     sb.AppendLine(string.Join(" ", diyalog.Butonlar.Select(b => "[" + b + "]")));
                 }
             }
