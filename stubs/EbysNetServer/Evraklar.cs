@@ -246,7 +246,7 @@ namespace EbysNetServer
         string MobilImza(Baglam b, string eImzaUrl, string telefon)
         {
             var imzalama = ImzalamaBul(b, eImzaUrl);
-            string kayitli = ProfilSahibi(b.ProfilID).Telefon;
+            string kayitli = b.Kullanici.Telefon;
             if (string.IsNullOrEmpty(kayitli) || kayitli != telefon)
                 throw new Red("Telefon numarası imzalayan kullanıcıya kayıtlı değil.");
             Tamamla(b, imzalama, "Mobil İmza");

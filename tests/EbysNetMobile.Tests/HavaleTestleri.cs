@@ -58,7 +58,8 @@ namespace EbysNetMobile.Tests
                 ortam.K("tap Paraf/İmza");
                 Assert.Contains("E-imza uygulamasının kurulu olduğundan emin olunuz!", ortam.K("tap Elektronik İmza İle Parafla/İmzala"));
                 Assert.Contains("[İzin Ver] [Reddet]", ortam.K("answer Tamam"));
-                ortam.K("answer İzin Ver");
+                ortam.K("answer İzin Ver", "tap Elektronik İmza İle Parafla/İmzala");
+                Assert.DoesNotContain("Diyalog", ortam.K("answer İptal"));
                 Assert.Contains("İmzalanacak dosyalar: Üst Yazı, Ek-1", ortam.K("tap Elektronik İmza İle Parafla/İmzala"));
                 ekran = ortam.K("answer İmzala");
                 Assert.Contains("=== Paraf/İmza Bekleyenler", ekran);
@@ -74,7 +75,7 @@ namespace EbysNetMobile.Tests
         }
 
         [Fact]
-        public void AramaYetkisiTelefonVeYanlisTelefonKurallari()
+        public void AramaYetkisiTelefonVeVekilImzasiKurallari()
         {
             using (var ortam = new Ortam())
             {
@@ -90,7 +91,8 @@ namespace EbysNetMobile.Tests
                 ortam.Giris("ahmet");
                 ortam.K("tap Menü", "select lswMenuItems 2", "select lsvVekaletler 0", "answer Evet");
                 ortam.BelgeAc("Paraf/İmza Bekleyenler", "Ödenek aktarma talebi");
-                Assert.Contains("Mobil imza gerçekleştirilemedi.", ortam.K("tap Paraf/İmza", "tap Mobil İmza İle Parafla/İmzala", "tap Mobil İmza"));
+                Assert.Contains("Belge havale edildi.", ortam.K("tap Paraf/İmza", "tap Mobil İmza İle Parafla/İmzala", "tap Mobil İmza"));
+                Assert.DoesNotContain("Ödenek aktarma talebi", ortam.K("answer Tamam"));
             }
         }
     }
