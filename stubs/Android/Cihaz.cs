@@ -185,7 +185,8 @@ namespace Android
         }
 
         /// <summary>
-        /// Waits until no work is queued and no async handler runs but those awaiting a dialog.
+        /// Waits until no work is queued and no async handler runs but those awaiting a dialog
+        /// or left waiting by a cancelled app.
         /// </summary>
         void BostaBekle()
         {
