@@ -20,10 +20,10 @@ namespace EbysNetMobile.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
         {
             base.OnElementChanged(e);
-            if (Control != null)
+            if (Control != null && e.NewElement != null)
             {
                 // Pins the button to the top of its layout slot so it is not stretched vertically.
-                // This only runs once a native control exists.
+                // This only runs once a native control exists and while an element is attached.
                 e.NewElement.VerticalOptions = LayoutOptions.Start;
 
             }

@@ -39,9 +39,13 @@ namespace EbysNetMobile.Droid
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            // On cancel, the pending task is left incomplete, and awaiting callers never resume.
+            // On cancel, the pending task completes with an empty list, so awaiting callers resume
+            // and do nothing.
             if (resultCode == Result.Canceled)
+            {
+                EimzaTaskCompletionSource.SetResult(new List<String>());
                 return;
+            }
 
             List<String> bilgilerListesi = new List<String>();
             if (resultCode == Result.Ok)
@@ -62,7 +66,7 @@ namespace EbysNetMobile.Droid
                         return;
                     String eimzaIcerigi = "";
                     // A read failure is treated as missing storage permission. The user sees a
-                    // toast, and the task stays pending.
+                    // toast, and the task completes with an empty list.
                     try
                     {
                         using (StreamReader sr = new StreamReader(dosayYolu))
@@ -73,6 +77,7 @@ namespace EbysNetMobile.Droid
                     catch (Exception)
                     {
                         Toast.MakeText(BaseContext, "Uygulamanın eimza dosyasını okuması için, uygulamaya depo okuma izni verin! İmza okunamadı!", ToastLength.Long).Show();
+                        EimzaTaskCompletionSource.SetResult(bilgilerListesi);
                         return;
                     }
                     // The result list holds a status and a payload: "1" plus the signed file

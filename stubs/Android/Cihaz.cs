@@ -48,8 +48,6 @@ namespace Android
         readonly List<string> bildirimler = new List<string>();
         readonly Dictionary<string, Action<Intent, Action<Result, Intent>>> uygulamalar = new Dictionary<string, Action<Intent, Action<Result, Intent>>>();
         readonly List<IRegisterable> rendererlar = new List<IRegisterable>();
-        // Handlers the app leaves waiting for good: one for each started app that was cancelled.
-        int birakilanIslem;
         Application uygulama;
         Page gosterilen;
 
@@ -164,12 +162,7 @@ namespace Android
         {
             if (!uygulamalar.TryGetValue(intent.Component?.ClassName ?? "", out var baslat))
                 throw new InvalidOperationException("ActivityNotFoundException: " + intent.Component?.ClassName);
-            baslat(intent, (sonuc, veri) =>
-            {
-                if (sonuc == Result.Canceled)
-                    Interlocked.Increment(ref birakilanIslem);
-                Dongu.Post(_ => kaynak.Sonuc(requestCode, sonuc, veri), null);
-            });
+            baslat(intent, (sonuc, veri) => Dongu.Post(_ => kaynak.Sonuc(requestCode, sonuc, veri), null));
         }
 
         void Bildir(string metin)
@@ -185,8 +178,7 @@ namespace Android
         }
 
         /// <summary>
-        /// Waits until no work is queued and no async handler runs but those awaiting a dialog
-        /// or left waiting by a cancelled app.
+        /// Waits until no work is queued and no async handler runs but those awaiting a dialog.
         /// </summary>
         void BostaBekle()
         {
@@ -197,7 +189,7 @@ namespace Android
                 int bekleyenDiyalog;
                 lock (diyaloglar)
                     bekleyenDiyalog = diyaloglar.Count(d => d.Bekletir);
-                bool bos = Dongu.BekleyenIs == 0 && Dongu.CalisanIslem <= bekleyenDiyalog + Volatile.Read(ref birakilanIslem);
+                bool bos = Dongu.BekleyenIs == 0 && Dongu.CalisanIslem <= bekleyenDiyalog;
                 sakin = bos ? sakin + 1 : 0;
                 if (sakin >= 3)
                     return;

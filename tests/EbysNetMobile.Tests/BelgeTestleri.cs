@@ -48,6 +48,9 @@ namespace EbysNetMobile.Tests
                 Assert.Contains("2 / 3", ekran);
                 Assert.NotEqual(sayfa1, Resim(ekran));
                 Assert.Equal(sayfa1, Resim(ortam.K("tap <")));
+                Assert.Contains("Veriler İşlenemedi", ortam.Kesikken("swipe left"));
+                Assert.DoesNotContain("(yükleniyor)", ortam.K("answer Tamam"));
+                Assert.Contains("3 / 3", ortam.K("swipe left"));
 
                 Assert.DoesNotContain("[Detay]", ortam.K("tap ContentView"));
                 Assert.Contains("[Detay]", ortam.K("tap ContentView"));

@@ -23,6 +23,7 @@ namespace EbysNetMobile.Tests
                 Assert.Contains("Kullanıcıda bu belge mevcut olduğu için", ortam.K("answer Tamam", "select lsvHazirKullaniciBirim 1"));
                 Assert.Contains("Birimde bu belge mevcut olduğu için", ortam.K("answer Tamam", "select lsvHazirKullaniciBirim 6"));
                 Assert.Contains("Bu kullanıcı listede zaten var!", ortam.K("answer Tamam", "select lsvHazirKullaniciBirim 2"));
+                Assert.Contains("Veriler İşlenemedi", ortam.Kesikken("answer Tamam", "select lsvHazirKullaniciBirim 0"));
                 Assert.Contains("1:      > Ayşe Demir", ortam.K("answer Tamam", "select lsvHazirKullaniciBirim 4"));
                 ortam.K("type entGenelNot Acil bakılsın");
                 Assert.Contains("Belge havale edildi.", ortam.K("tap Havale Et"));
@@ -60,6 +61,7 @@ namespace EbysNetMobile.Tests
                 Assert.Contains("[İzin Ver] [Reddet]", ortam.K("answer Tamam"));
                 ortam.K("answer İzin Ver", "tap Elektronik İmza İle Parafla/İmzala");
                 Assert.DoesNotContain("Diyalog", ortam.K("answer İptal"));
+                Assert.Equal(0, ortam.Cihaz.Dongu.CalisanIslem);
                 Assert.Contains("İmzalanacak dosyalar: Üst Yazı, Ek-1", ortam.K("tap Elektronik İmza İle Parafla/İmzala"));
                 ekran = ortam.K("answer İmzala");
                 Assert.Contains("=== Paraf/İmza Bekleyenler", ekran);

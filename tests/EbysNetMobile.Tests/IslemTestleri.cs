@@ -111,7 +111,8 @@ namespace EbysNetMobile.Tests
                 ekran = ortam.K("tap Onay/Red", "answer Onayla Parafladım");
                 Assert.Contains("=== Paraf/İmza (PageHavaleEt)", ekran);
                 Assert.Contains("[Ara] (pasif)", ekran);
-                Assert.Contains("Belge havale edildi.", ortam.K("tap Mobil İmza İle Parafla/İmzala", "tap Mobil İmza"));
+                Assert.Contains("Veriler İşlenemedi", ortam.Kesikken("tap Elektronik İmza İle Parafla/İmzala"));
+                Assert.Contains("Belge havale edildi.", ortam.K("answer Tamam", "tap Mobil İmza İle Parafla/İmzala", "tap Mobil İmza"));
                 Assert.Contains("(liste, 0 satır)", ortam.K("answer Tamam"));
 
                 ortam.K("tap Menü", "select lswMenuItems 4");

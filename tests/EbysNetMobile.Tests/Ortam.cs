@@ -52,6 +52,14 @@ namespace EbysNetMobile.Tests
             return Ekran;
         }
 
+        /// <summary>Runs the commands while the phone can't reach the server (a network failure).</summary>
+        public string Kesikken(params string[] komutlar)
+        {
+            App.IpAdres = "http://127.0.0.1:1";
+            try { return K(komutlar); }
+            finally { App.IpAdres = Adres; }
+        }
+
         public string Giris(string kullanici) => K("type entKullaniciAdi " + kullanici, "type entKullaniciParola 1234", "tap Giriş");
 
         /// <summary>Opens list tur (by its button) and selects the row of the document.</summary>

@@ -103,7 +103,7 @@ namespace EbysNetMobile.Pages
 
                 // The archive is checked first, so with both missing the user only sees the
                 // archive warning.
-                if (string.IsNullOrEmpty(entAciklama.Text) || SecilenArsiv == null)
+                if (string.IsNullOrEmpty(entAciklama.Text) || SecilenArsiv == null || pckKaldirmaNedeni.SelectedIndex < 0)
                 {
                     if (SecilenArsiv == null)
                     {
@@ -111,6 +111,9 @@ namespace EbysNetMobile.Pages
                     }else if (string.IsNullOrEmpty(entAciklama.Text))
                     {
                         await DisplayAlert("Uyarı", "Lütfen açıklama giriniz.", "Tamam");
+                    }else
+                    {
+                        await DisplayAlert("Uyarı", "Lütfen kaldırma nedeni seçiniz.", "Tamam");
                     }
                 }
                 else
@@ -118,8 +121,6 @@ namespace EbysNetMobile.Pages
                     try
                     {
 
-                        // With no picker item chosen SelectedIndex is -1, Items[-1] throws, and
-                        // the catch shows a generic server error.
                         var kaldirilmaNedeni = GetKaldirmaNedeniId(pckKaldirmaNedeni.Items[pckKaldirmaNedeni.SelectedIndex]);
                         String sonuctext = await manager.ArsiveKaldir(evrakId, SecilenArsiv.ID, kaldirilmaNedeni, entAciklama.Text);
                         if (App.IsLogin)

@@ -267,6 +267,7 @@ namespace EbysNetMobile.Pages
             }
             catch (Exception e)
             {
+                lsvBelgeler.IsRefreshing = false;
                 await DisplayAlert("EBYSNet", "Veriler İşlenemedi", "Tamam");
             }
         }

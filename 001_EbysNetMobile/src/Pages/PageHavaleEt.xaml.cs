@@ -286,8 +286,17 @@ namespace EbysNetMobile.Pages
 				// from then on. If no user comes back, the unit is added as it is.
 				if (item.HavaleTipi == "B")
 				{
-					var birimInKullanicisi = await manager.KullaniciGetirBirimIDIle(item.ID);
-					Kullanici kullanici = JsonConvert.DeserializeObject<Kullanici>(birimInKullanicisi);
+					Kullanici kullanici;
+					try
+					{
+						var birimInKullanicisi = await manager.KullaniciGetirBirimIDIle(item.ID);
+						kullanici = JsonConvert.DeserializeObject<Kullanici>(birimInKullanicisi);
+					}
+					catch (Exception ex)
+					{
+						await DisplayAlert("EBYSNet", "Veriler İşlenemedi", "Tamam");
+						return;
+					}
 					if (kullanici != null)
 					{
 						var _sonuc = SeciliKontrolEt(kullanici.KullaniciProfilID);
@@ -442,8 +451,14 @@ namespace EbysNetMobile.Pages
 		}
 
         async void EImzala(EvrakHavaleIslemModel sonuc) {
-            // Runs before the try, so a failure fetching the file contents is not caught here.
-            var islemResult = await manager.EImzaDosyaIcerikleriGetir(sonuc.EImzaUrl2);
+            string islemResult;
+            try {
+                islemResult = await manager.EImzaDosyaIcerikleriGetir(sonuc.EImzaUrl2);
+            } catch (Exception ex) {
+                LoadingGizle();
+                await DisplayAlert("EBYSNet", "Veriler İşlenemedi", "Tamam");
+                return;
+            }
             LoadingGizle();
             List<string> eimzasonuc = null;
             try {

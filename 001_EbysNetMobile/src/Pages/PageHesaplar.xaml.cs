@@ -47,9 +47,15 @@ namespace EbysNetMobile.Pages
                     try
                     {
                         // The trailing "0" is passed as it stands. The returned login model
-                        // replaces the whole App.KullaniciGirisModel.
+                        // replaces the whole App.KullaniciGirisModel, but only when it has a user.
                         var response = await manager.AlternatifProfileGec(item.ID, item.KullaniciProfilID, "0");
-                        App.KullaniciGirisModel = JsonConvert.DeserializeObject<GirisModel>(response);
+                        GirisModel sonuc = JsonConvert.DeserializeObject<GirisModel>(response);
+                        if (sonuc?.kullanici == null)
+                        {
+                            await DisplayAlert("EBYSNet", "Sunucu Hatası", "Tamam");
+                            return;
+                        }
+                        App.KullaniciGirisModel = sonuc;
                         VekaletVerilmisMi();
                     }
                     catch (Exception ex)

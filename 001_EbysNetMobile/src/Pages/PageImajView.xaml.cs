@@ -4,6 +4,7 @@ using EbysNetMobile.Sevices;
 using Newtonsoft.Json;
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace EbysNetMobile.Pages
@@ -355,12 +356,12 @@ namespace EbysNetMobile.Pages
         private async void OnGeriGonderClicked(object sender, EventArgs e)
         {
             EntryPopup popup = new EntryPopup("Açıklama", string.Empty, 0, new string[] { "İade Et", "İptal" });
-            popup.PopupClosed += (o, closedArgs) =>
+            popup.PopupClosed += async (o, closedArgs) =>
             {
                 if (closedArgs.Button == "İade Et")
                 {
                     LoadingGoster();
-                    GeriGonder(closedArgs.Text);
+                    await GeriGonder(closedArgs.Text);
                     LoadingGizle();
                 }
             };
@@ -369,7 +370,7 @@ namespace EbysNetMobile.Pages
         /// <summary>
         /// An empty description is rejected before any server call.
         /// </summary>
-        private async void GeriGonder(string aciklama)
+        private async Task GeriGonder(string aciklama)
         {
             if (string.IsNullOrEmpty(aciklama))
             {
@@ -417,7 +418,7 @@ namespace EbysNetMobile.Pages
         }
 
         //KOORDİNASYON
-        private async void KoordinasyonIsle(string aciklama, int tip)
+        private async Task KoordinasyonIsle(string aciklama, int tip)
         {
             if (string.IsNullOrEmpty(aciklama))
             {
@@ -581,19 +582,19 @@ namespace EbysNetMobile.Pages
         private async void OnYenidenBaslatClicked(object sender, EventArgs e)
         {
             EntryPopup popup = new EntryPopup("Açıklama", string.Empty, 0, new string[] { "Yeniden Başlat", "İptal" });
-            popup.PopupClosed += (o, closedArgs) =>
+            popup.PopupClosed += async (o, closedArgs) =>
             {
                 if (closedArgs.Button == "Yeniden Başlat")
                 {
                     LoadingGoster();
-                    YenidenBaslat(closedArgs.Text);
+                    await YenidenBaslat(closedArgs.Text);
                     LoadingGizle();
                 }
             };
             popup.Show();
         }
 
-        private async void YenidenBaslat(string aciklama)
+        private async Task YenidenBaslat(string aciklama)
         {
             if (string.IsNullOrEmpty(aciklama))
             {
@@ -681,20 +682,20 @@ namespace EbysNetMobile.Pages
         private async void OnKoordinasyonClicked(object sender, EventArgs e)
         {
             EntryPopup popup = new EntryPopup("Açıklama", string.Empty, 0, new string[] { "Reddet", "Onayla" });
-            popup.PopupClosed += (o, closedArgs) =>
+            popup.PopupClosed += async (o, closedArgs) =>
             {
                 // Either button sends the description. Closing the popup any other way does
                 // nothing.
                 if (closedArgs.Button == "Onayla")
                 {
                     LoadingGoster();
-                    KoordinasyonIsle(closedArgs.Text, 1);
+                    await KoordinasyonIsle(closedArgs.Text, 1);
                     LoadingGizle();
                 }
                 else if (closedArgs.Button == "Reddet")
                 {
                     LoadingGoster();
-                    KoordinasyonIsle(closedArgs.Text, 2);
+                    await KoordinasyonIsle(closedArgs.Text, 2);
                     LoadingGizle();
                 }
             };
@@ -902,6 +903,11 @@ namespace EbysNetMobile.Pages
 
                 string getResult = await manager.BelgeImajGetir(BelgeID);
 
+                // A reply for a page that is no longer the current one is dropped; the current
+                // page's own fetch shows its image.
+                if (BelgeID != evrakModel.Thumblar[PageIndex].ID)
+                    return;
+
                 // Set once the server call returns, before the reply is checked, so a failed load
                 // still allows further paging.
                 ResimYuklendiMi = true;
@@ -930,6 +936,8 @@ namespace EbysNetMobile.Pages
             }
             catch (Exception ex)
             {
+                ResimYuklendiMi = true;
+                LoadingGizle();
                 await DisplayAlert("EBYSNet", "Veriler İşlenemedi", "Tamam");
             }
         }

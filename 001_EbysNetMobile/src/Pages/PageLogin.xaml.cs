@@ -172,6 +172,9 @@ namespace EbysNetMobile.Pages
                         catch (Exception ex)
                         {
                             await DisplayAlert("EBYSNet", "Sunucu Hatası", "Tamam");
+                            actIndicator2.IsRunning = false;
+                            loadingBg.Opacity = 0;
+                            loadingBg.BackgroundColor = Color.Transparent;
                         }
                     }
                     else

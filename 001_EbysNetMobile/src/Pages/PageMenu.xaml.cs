@@ -118,7 +118,14 @@ namespace EbysNetMobile.Pages
             try
             {
                 string kullanici = await manager.AlternatifProfileGec(App.KullaniciGirisModel.kullanici.ID, App.KullaniciGirisModel.kullanici.KullaniciProfilID, "2");
-                App.KullaniciGirisModel = JsonConvert.DeserializeObject<GirisModel>(kullanici);
+                GirisModel sonuc = JsonConvert.DeserializeObject<GirisModel>(kullanici);
+                // Only a model with a user replaces the current one; a failed switch keeps it.
+                if (sonuc?.kullanici == null)
+                {
+                    await DisplayAlert("EBYSNet", "Sunucu Hatası", "Tamam");
+                    return;
+                }
+                App.KullaniciGirisModel = sonuc;
 
                 ((PageMaster)Application.Current.MainPage).Detail = new NavigationPage(new PageBelgelerim(0))
                 {

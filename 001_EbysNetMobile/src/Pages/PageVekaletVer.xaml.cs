@@ -31,10 +31,11 @@ namespace EbysNetMobile.Pages
             InitializeComponent();
             SecilenKullaniciID = "";
             SecilenKullaniciProfilID = "";
-            dpkTarihBas.Date = DateTime.Now;
             // The extra minute keeps the default start from already being in the past when the
-            // user confirms.
-            tpkSaatBas.Time = (DateTime.Now.TimeOfDay.Add(new TimeSpan(0, 1, 0)));
+            // user confirms; in the last minute of the day it falls on the next day.
+            DateTime baslangic = DateTime.Now.AddMinutes(1);
+            dpkTarihBas.Date = baslangic;
+            tpkSaatBas.Time = baslangic.TimeOfDay;
             dpkTarih.Date = (DateTime.Now.AddDays(1));
             tpkSaat.Time = (DateTime.Now.TimeOfDay);
             ToolbarItems.Add(new ToolbarItem("Vekalet Ver", "ic_done_all_white_24dp.png", async () =>
@@ -155,7 +156,9 @@ namespace EbysNetMobile.Pages
                     KullaniciListesi model = JsonConvert.DeserializeObject<KullaniciListesi>(json);
                     if(model.Kullanicilar != null)
                     {
-                        lsvKullanici.ItemsSource = model.Kullanicilar;
+                        // An earlier search that answers after the text has changed shows nothing.
+                        if (text == sboxHasta.Text?.ToLower())
+                            lsvKullanici.ItemsSource = model.Kullanicilar;
                         lsvKullanici.IsRefreshing = false;
                     }
                     else
@@ -177,8 +180,7 @@ namespace EbysNetMobile.Pages
         }  
 
         /// <summary>
-        /// Searches only from three characters up; shorter text clears the results. A slow earlier
-        /// search can still finish after a later one and overwrite its results.
+        /// Searches only from three characters up; shorter text clears the results.
         /// </summary>
         private void onTextChanged(object sender, TextChangedEventArgs e)
         {
