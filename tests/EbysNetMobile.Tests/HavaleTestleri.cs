@@ -65,6 +65,7 @@ namespace EbysNetMobile.Tests
                 Assert.Contains("İmzalanacak dosyalar: Üst Yazı, Ek-1", ortam.K("tap Elektronik İmza İle Parafla/İmzala"));
                 ekran = ortam.K("answer İmzala");
                 Assert.Contains("=== Paraf/İmza Bekleyenler", ekran);
+                Assert.Contains("Araç çubuğu: [Menü]", ekran);
                 Assert.Contains("(liste, 1 satır)", ekran);
 
                 ortam.Baslat();

@@ -471,18 +471,18 @@ namespace EbysNetMobile.Pages
             if (eimzasonuc != null) {
                 if (eimzasonuc.Count > 0) {
                     // "1" means the signature in element 1 still has to be saved on the server.
-                    // "2" with "OK" means it was already stored. Either way the app restarts on
-                    // the documents page, or on login if the session was lost.
+                    // "2" with "OK" means it was already stored. Either way the menu shows the
+                    // documents page again, or login comes back if the session was lost.
                     if (eimzasonuc[0] == "1") {
                         await manager.EImzaKaydet(eimzasonuc[1]);
                         if (App.IsLogin) {
-                            Application.Current.MainPage = new NavigationPage(new PageBelgelerim(IslemTuru));
+                            ((PageMaster)Application.Current.MainPage).Detail = new NavigationPage(new PageBelgelerim(IslemTuru)) { BarBackgroundColor = Color.FromHex("#2196F3"), BarTextColor = Color.White };
                         } else {
                             Application.Current.MainPage = new NavigationPage(new PageLogin());
                         }
                     } else if (eimzasonuc[0] == "2" && eimzasonuc[1] == "OK") { 
                         if (App.IsLogin) {
-                            Application.Current.MainPage = new NavigationPage(new PageBelgelerim(IslemTuru));
+                            ((PageMaster)Application.Current.MainPage).Detail = new NavigationPage(new PageBelgelerim(IslemTuru)) { BarBackgroundColor = Color.FromHex("#2196F3"), BarTextColor = Color.White };
                         } else {
                             Application.Current.MainPage = new NavigationPage(new PageLogin());
                         }
