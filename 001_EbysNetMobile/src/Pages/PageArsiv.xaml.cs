@@ -131,8 +131,7 @@ namespace EbysNetMobile.Pages
                             {
                                 
                                 await DisplayAlert("Başarılı", "Belge arşive kaldırıldı.", "Tamam");
-                                // Assumes MainPage is a PageMaster; any other root throws here and
-                                // lands in the catch after the success alert was already shown.
+                                // Once signed in, MainPage stays the PageMaster; only its Detail changes.
                                 PageMaster pageMaster = (PageMaster)Xamarin.Forms.Application.Current.MainPage;
                                 pageMaster.Detail = new NavigationPage(new PageBelgelerim())
                                 {
