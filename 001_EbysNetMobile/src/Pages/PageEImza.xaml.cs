@@ -6,15 +6,17 @@ using Xamarin.Forms;
 
 namespace EbysNetMobile.Pages
 {
+    /// <summary>
+    /// Page that lists the files of a document awaiting signature, shows the signatures on the
+    /// selected file, and starts a mobile-phone signature.
+    /// </summary>
     public partial class PageEImza : ContentPage
     {
-        /// <summary>
-        /// Page that lists the files of a document awaiting signature, shows the signatures on the
-        /// selected file, and starts a mobile-phone signature.
-        /// </summary>
         PageImajView pageImajView;
         PageHavaleEt pageHavaleEt;
-        EvrakHavaleIslemModel evrakHavaleIslemModel;public int IslemTuru = 0;readonly ServiceManager manager = new ServiceManager();        
+        EvrakHavaleIslemModel evrakHavaleIslemModel;
+        public int IslemTuru = 0;
+        readonly ServiceManager manager = new ServiceManager();
         EImzaDosyaIcerik eImzaDosyaIcerik;
 
         /// <summary>
@@ -22,7 +24,8 @@ namespace EbysNetMobile.Pages
         /// successful signature.
         /// </summary>
         public PageEImza(PageImajView _pageImajView, PageHavaleEt _pageHavaleEt, EvrakHavaleIslemModel _evrakHavaleIslemModel,int _IslemTuru)
-        {InitializeComponent();
+        {
+            InitializeComponent();
             IslemTuru = _IslemTuru;
             // The handler does not await onMobilImza, so any exception escapes through its own
             // catch, not here.
