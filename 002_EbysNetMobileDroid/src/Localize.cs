@@ -79,7 +79,7 @@ namespace EbysNetMobile.Droid
             MainActivity mainActivity = Xamarin.Forms.Forms.Context as MainActivity;
             // Before API 23, permissions are granted at install time, so the signing app opens
             // directly without a runtime check.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (Android.Support.V4.Content.ContextCompat.CheckSelfPermission(mainActivity, storageReadPermission) != Permission.Granted)
                 {

@@ -80,7 +80,7 @@ namespace EbysNetMobile.Pages
                             loadingBg.Opacity = 0;
                             loadingBg.BackgroundColor = Color.Transparent;
 
-                            var entryPopup = new EntryPopup("Doğrulama Kodu", string.Empty, 1, new string[] { "Tamam", "İptal" });
+                            var entryPopup = new EntryPopup("Doğrulama Kodu", string.Empty, EntryPopup.EntryPopupType.Password, new string[] { "Tamam", "İptal" });
                             entryPopup.PopupClosed += (object o, EntryPopupClosedArgs closedArgs) =>
                             {
                                 if (closedArgs.Button == "Tamam")
