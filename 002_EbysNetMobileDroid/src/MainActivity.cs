@@ -53,23 +53,23 @@ namespace EbysNetMobile.Droid
 
                 // The "sonuc" extra is "OK" for a signed file or "OK2" for an error. Any other
                 // value leaves the task pending.
-                String URI = data.GetStringExtra("sonuc");
-                if (URI == "OK")
+                String sonuc = data.GetStringExtra("sonuc");
+                if (sonuc == "OK")
                 {
                     String dosyaAdi = data.GetStringExtra("sonuc2");
                     // The file name comes from the other app. It is resolved to a full path and
                     // must stay inside the Jalrovik folder, so names such as "../x" are rejected
                     // and leave the task pending.
                     var imzaKlasoru = Path.GetFullPath(Android.OS.Environment.ExternalStorageDirectory + "/Jalrovik/");
-                    var dosayYolu = Path.GetFullPath(Path.Combine(imzaKlasoru, dosyaAdi));
-                    if (!dosayYolu.StartsWith(imzaKlasoru, StringComparison.Ordinal))
+                    var dosyaYolu = Path.GetFullPath(Path.Combine(imzaKlasoru, dosyaAdi));
+                    if (!dosyaYolu.StartsWith(imzaKlasoru, StringComparison.Ordinal))
                         return;
                     String eimzaIcerigi = "";
                     // A read failure is treated as missing storage permission. The user sees a
                     // toast, and the task completes with an empty list.
                     try
                     {
-                        using (StreamReader sr = new StreamReader(dosayYolu))
+                        using (StreamReader sr = new StreamReader(dosyaYolu))
                         {
                             eimzaIcerigi = sr.ReadToEnd();
                         }
@@ -86,7 +86,7 @@ namespace EbysNetMobile.Droid
                     bilgilerListesi.Add(eimzaIcerigi);
                     EimzaTaskCompletionSource.SetResult(bilgilerListesi);
                 }
-                else if (URI == "OK2")
+                else if (sonuc == "OK2")
                 {
                     String hataDeger = data.GetStringExtra("sonuc2");
                     bilgilerListesi.Add("2");

@@ -13,14 +13,14 @@ namespace EbysNetMobile.Pages
 
             Title = "Belge Detayı";
             // The information tab takes the whole model; the other two need only its EvrakID.
-            PageEvrakBilgileri page1 = new PageEvrakBilgileri(model);
-            PageDetayHavaleler page2 = new PageDetayHavaleler(model.EvrakID);
-            PageDetayIlgiIliski page3 = new PageDetayIlgiIliski(model.EvrakID);
+            PageEvrakBilgileri icerikBilgiler = new PageEvrakBilgileri(model);
+            PageDetayHavaleler icerikHavaleler = new PageDetayHavaleler(model.EvrakID);
+            PageDetayIlgiIliski icerikIlgiIliski = new PageDetayIlgiIliski(model.EvrakID);
 
             // Tab order follows the order of these Add calls.
-            this.Children.Add(page1);
-            this.Children.Add(page2);
-            this.Children.Add(page3);
+            this.Children.Add(icerikBilgiler);
+            this.Children.Add(icerikHavaleler);
+            this.Children.Add(icerikIlgiIliski);
         }
     }
 }
