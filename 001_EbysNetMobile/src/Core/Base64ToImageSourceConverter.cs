@@ -24,10 +24,7 @@ namespace EbysNetMobile.Core
 
               
 
-                ImageSource img;
-                img = ImageSource.FromStream(() => new System.IO.MemoryStream(resimBytes));
-              
-                return img;
+                return ImageSource.FromStream(() => new System.IO.MemoryStream(resimBytes));
             }
             catch (Exception)
             {

@@ -58,7 +58,7 @@ namespace EbysNetMobile.Pages
 
             if (Application.Current.MainPage.GetType() != typeof(PageMaster))
                 return;
-            if ((PageMaster)Application.Current.MainPage == null)
+            if (Application.Current.MainPage == null)
                 return;
 
             var item = (Item)e.SelectedItem;

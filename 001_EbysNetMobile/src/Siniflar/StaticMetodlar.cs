@@ -106,7 +106,6 @@ namespace EbysNetMobile.Siniflar
         public byte[] Yap(string plainBytes, string password)
         {
             byte[] salt = Convert.FromBase64String(password);
-            string saltHex = BitConverter.ToString(salt);
             return Crypto.EncryptAes(plainBytes, password, salt);
 
 
